@@ -3,8 +3,6 @@ using System.Text;
 using System.IO;
 using Microsoft.Win32;
 using LANDesk.ManagementSuite;
-using LANDesk.ManagementSuite.FileServicesQueryTool;
-using LANDesk.ManagementSuite.FileServicesErrors;
 using LANDesk.ManagementSuite.Database;
 using System.Web.Services.Protocols;
 using System.Windows.Forms;

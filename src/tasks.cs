@@ -4,11 +4,8 @@ using System.Xml.Serialization;
 using System.Web.Services;
 using System.Web.Services.Protocols;
 using System.Windows.Forms; 
-using LANDesk.ManagementSuite.FormsFramework;
-using LANDesk.ManagementSuite.Security;
 using System.Data.SqlClient;
 using LANDesk.ManagementSuite.Database;
-using LANDesk.ManagementSuite.CrossPlatform;
 using System.Security;
 namespace LANDesk.ManagementSuite.Obvilix
 {
@@ -29,6 +26,24 @@ namespace LANDesk.ManagementSuite.Obvilix
 		miniscanInstall = 9,		
 		miniscanUninstall = 10,
 		auto_update = 11
+	}
+
+	/// <summary>
+	/// Image of a task in the task list: the toolbar's ImageIndex of the button that makes it.
+	/// </summary>
+	public enum TaskImageIndex
+	{
+		FreezeCmd = 0,
+		ThawCmd = 1,
+		MaintCmd = 2,
+		DFInstallCmd = 3,
+		DFUninstallCmd = 4,
+		DFUninstallLeaveSeedCmd = 5,
+		DFUpgradeCmd = 6,
+		DFUpdateCmd = 7,
+		MiniscanInstall = 10,
+		MiniscanUninstall = 11,
+		AutoUpdate = 12
 	}
 
 	/// <summary>
