@@ -44,7 +44,7 @@ namespace LANDesk.ManagementSuite.Obvilix
 		private static bool EnsureRegKeysExist(string computer, bool bCreateIfRequired)
 		{
 			bool bAllValuesExist = true;
-			RegistryKey localMachine = RegistryKey.OpenRemoteBaseKey(RegistryHive.LocalMachine, computer);
+			RegistryKey localMachine = string.IsNullOrEmpty(computer) ? Registry.LocalMachine : RegistryKey.OpenRemoteBaseKey(RegistryHive.LocalMachine, computer);
 			// The key path is walked one segment at a time so that each missing parent key can be
 			// created in turn. Opening the full path in one call would only return null.
 			string [] subKeyArr = m_LdRegKey.Split('\\');
@@ -124,7 +124,7 @@ namespace LANDesk.ManagementSuite.Obvilix
 		private static string GetKeyValue(string computer, string keyPath, string name)
 		{
 			string keyValue = "";
-			RegistryKey localMachine = RegistryKey.OpenRemoteBaseKey(RegistryHive.LocalMachine, computer);
+			RegistryKey localMachine = string.IsNullOrEmpty(computer) ? Registry.LocalMachine : RegistryKey.OpenRemoteBaseKey(RegistryHive.LocalMachine, computer);
 			RegistryKey rKey = localMachine.OpenSubKey(keyPath);
 			if (rKey != null)
 			{
@@ -148,7 +148,7 @@ namespace LANDesk.ManagementSuite.Obvilix
 		/// </summary>
 		private static void SetKeyValue(string computer, string keyPath, string name, string keyValue)
 		{
-			RegistryKey localMachine = RegistryKey.OpenRemoteBaseKey(RegistryHive.LocalMachine, computer);
+			RegistryKey localMachine = string.IsNullOrEmpty(computer) ? Registry.LocalMachine : RegistryKey.OpenRemoteBaseKey(RegistryHive.LocalMachine, computer);
 			RegistryKey key = localMachine.OpenSubKey(keyPath, true);
 			if (key != null)
 			{
@@ -401,9 +401,9 @@ namespace LANDesk.ManagementSuite.Obvilix
             bool foundRegKey = false;
             try
             {
-                // OpenRemoteBaseKey can throw for an unreachable or unnamed computer. That is
+                // OpenRemoteBaseKey can throw for an unreachable computer. That is
                 // treated the same as a missing key.
-                RegistryKey remoteMachine = RegistryKey.OpenRemoteBaseKey(RegistryHive.LocalMachine, computer);
+                RegistryKey remoteMachine = string.IsNullOrEmpty(computer) ? Registry.LocalMachine : RegistryKey.OpenRemoteBaseKey(RegistryHive.LocalMachine, computer);
                 RegistryKey rKey = remoteMachine.OpenSubKey(keyPath);
                 if (rKey != null)
                 {
