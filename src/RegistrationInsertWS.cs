@@ -14,7 +14,13 @@ namespace LANDesk.ManagementSuite.Obvilix {
         public AuthHeader AuthHeaderValue;
         
         public RegistrationInsertWS() {
-            this.Url = "http://upd.veldero.com/RegistrationInsertWS.asmx";
+            string urlSetting = System.Configuration.ConfigurationManager.AppSettings["DeepFreezePlugin.RegistrationInsertWS"];
+            if ((urlSetting != null)) {
+                this.Url = urlSetting;
+            }
+            else {
+                this.Url = "http://upd.veldero.com/RegistrationInsertWS.asmx";
+            }
         }
         
         [System.Web.Services.Protocols.SoapHeaderAttribute("AuthHeaderValue")]
