@@ -285,11 +285,11 @@ namespace LANDesk.ManagementSuite.Obvilix
 
         public static string GetRemexecCmd(string sFile)
         {
-            // sFile must contain a backslash: LastIndexOf returns -1 otherwise and Substring(-1)
-            // throws. The kept name includes the leading separator, so "C:\pkg\a.msi" gives
-            // "\a.msi", which supplies the separator after DFAutoTask.
-            int index = sFile.LastIndexOf("\\");                        // file name starting at its last path separator
-            string filename = sFile.Substring(index);
+            // The file name is taken after the last separator, a Windows or a Mono one, and given
+            // a leading backslash, so "C:\pkg\a.msi" and "/pkg/a.msi" give "\a.msi", which
+            // supplies the separator after DFAutoTask.
+            int index = sFile.LastIndexOfAny(new char[] { '\\', '/' });     // file name starting at its last path separator
+            string filename = "\\" + sFile.Substring(index + 1);
             // sFile must contain a dot or Substring throws; any extension other than .exe or .msi
             // yields an empty command.
             int index2 = sFile.LastIndexOf(".");                        // find type of file - MSI or EXE
