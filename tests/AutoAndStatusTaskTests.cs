@@ -36,7 +36,7 @@ namespace Tests
 		{
 			AutoTaskDlg dlg = new AutoTaskDlg();
 			dlg.Show();
-			string installer = @"C:\pkgs\setup.msi";
+			string installer = "/root/pkgs/setup.msi";  // as Mono's file dialog gives it
 			dlg.m_InstallFilesListview.Items.Add(new ListViewItem(new[] { installer, Utilities.GetRemexecCmd(installer) }));
 			dlg.m_AdditionalFilesListbox.Items.Add(@"C:\pkgs\a.cfg");
 			dlg.m_AdditionalFilesListbox.Items.Add(@"C:\pkgs\b.dat");
@@ -57,7 +57,7 @@ namespace Tests
 			Assert.Equal(
 				"[MACHINES]\r\n" +
 				"REMEXEC0=ldk.exe %E9A9B782DF4E% {2B57166A-2775-4e8b-BFBA-538A2B1B1DAD}\r\n" +
-				"REMCOPY1=C:\\pkgs\\setup.msi, %LDMS_CLIENT_DIR%\\DFAutoTask\\setup.msi\r\n" +
+				"REMCOPY1=/root/pkgs/setup.msi, %LDMS_CLIENT_DIR%\\DFAutoTask\\setup.msi\r\n" +
 				"REMCOPY2=C:\\pkgs\\a.cfg, %LDMS_CLIENT_DIR%\\DFAutoTask\\a.cfg\r\n" +
 				"REMCOPY3=C:\\pkgs\\b.dat, %LDMS_CLIENT_DIR%\\DFAutoTask\\b.dat\r\n" +
 				"REMEXEC4=ldk.exe %E9A9B782DF4E% {412936B6-BBA2-4666-993B-39FFF5B0AEBC}\r\n" +
