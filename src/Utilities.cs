@@ -285,7 +285,7 @@ namespace LANDesk.ManagementSuite.Obvilix
 
         public static string GetRemexecCmd(string sFile)
         {
-            // The file name is taken after the last separator, a Windows or a Mono one, and given
+            // The file name is taken after the last separator, a Windows or a Unix one, and given
             // a leading backslash, so "C:\pkg\a.msi" and "/pkg/a.msi" give "\a.msi", which
             // supplies the separator after DFAutoTask.
             int index = sFile.LastIndexOfAny(new char[] { '\\', '/' });     // file name starting at its last path separator
