@@ -20,7 +20,7 @@ namespace LANDesk.ManagementSuite.Obvilix
 		/// </summary>
 		public static string GetMenuString(string name)
 		{
-			return s_Resources.GetString(name);
+			return GetString(name);
 		}
 	}
 }
