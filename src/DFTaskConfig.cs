@@ -687,7 +687,18 @@ namespace LANDesk.ManagementSuite.Obvilix
 			if( 0 < textBox_MacFilepath.Text.Length )
 			{
 				// setup the dialog so that the default value is what is already in the edit box
-				initialPath = Path.GetDirectoryName( textBox_MacFilepath.Text );
+
+				try
+				{
+					// GetDirectoryName throws on malformed text, such as illegal path characters
+					// or blanks alone. Any failure falls back to C:\ instead of breaking the
+					// browse.
+					initialPath = Path.GetDirectoryName( textBox_MacFilepath.Text );
+				}
+				catch
+				{
+					initialPath = @"C:\";
+				}
 			}
 			else if( Directory.Exists( Utilities.GetLdLogonPath() + @"Mac" ) )
 			{

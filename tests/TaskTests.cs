@@ -80,6 +80,20 @@ namespace Tests
 		}
 
 		[Fact]
+		public void MacBrowseButtonOpensTheFileDialogForAPathBoxOfBlanks()
+		{
+			DFTaskConfig dlg = new DFTaskConfig(EDeepFreezeTaskType.install, OpenTool());
+			dlg.Show();
+			Control<CheckBox>(dlg, "checkBox_MacFileToUpload").Checked = true;
+			Control<TextBox>(dlg, "textBox_MacFilepath").Text = "   ";
+
+			var seen = Answering(form => form.Close(), () => Click(dlg, "button_BrowseForMacFile"));
+
+			Assert.Equal(new[] { "DialogForm" }, seen);
+			Assert.Equal("   ", Control<TextBox>(dlg, "textBox_MacFilepath").Text);
+		}
+
+		[Fact]
 		public void CreateTaskButtonRefusesAnInvalidOrDuplicateNameAndAMissingFile()
 		{
 			DeepFreezePlugin tool = OpenTool();
