@@ -745,13 +745,14 @@ namespace LANDesk.ManagementSuite.Obvilix
 			// Determine the most appropriate location to display
 			if( 0 < textBox_PcFilepath.Text.Length )
 			{
-				// setup the dialog so that the default value is what is already in the edit box
+				// setup the dialog so that the default value is the folder of what is already in
+				// the edit box
 
 				try
 				{
 					// GetFullPath throws on malformed text, such as illegal path characters. Any
 					// failure falls back to C:\ instead of breaking the browse.
-					initialUserPath = Path.GetFullPath( textBox_PcFilepath.Text );
+					initialUserPath = Path.GetDirectoryName( Path.GetFullPath( textBox_PcFilepath.Text ) );
 				}
 				catch
 				{
