@@ -311,8 +311,8 @@ namespace LANDesk.ManagementSuite.Obvilix
 				string platform = iPlatform.ToString();
 
 				bool bFilledInAllFields =	(iPlatform > 0)  &&
-											(bHasUserId		   && userId != "")		||
-											(email != "" && org != "" && name != "");
+											((bHasUserId		   && userId != "")		||
+											(email != "" && org != "" && name != ""));
 
 				// The e-mail pattern applies only when no user ID is used.
 				bool bValidEmail =	bHasUserId ||
