@@ -381,6 +381,10 @@ namespace LANDesk.ManagementSuite.Obvilix {
 			}
 			catch(System.Exception)
 			{
+				MessageBox.Show("Error adding the selected file(s) to the list.",
+					ResourceMgr.GetString("error_dlg_title"),
+					MessageBoxButtons.OK,
+					MessageBoxIcon.Error);
 			}
 		}
 
