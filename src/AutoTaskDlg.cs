@@ -562,6 +562,7 @@ namespace LANDesk.ManagementSuite.Obvilix {
 				// Modify item of list view
 				item.SubItems[1].Text = dlg.m_Cmdline.Text;
 			}
+			dlg.Dispose();
 		}
 
 		private void OnCancel_Click(object sender, System.EventArgs e)

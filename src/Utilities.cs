@@ -21,6 +21,7 @@ namespace LANDesk.ManagementSuite.Obvilix
             {
                 PasswordPrompt Prompt = new PasswordPrompt();
                 Prompt.ShowDialog();
+                Prompt.Dispose();
             }
             else
             {
