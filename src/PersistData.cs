@@ -52,8 +52,10 @@ namespace LANDesk.ManagementSuite.Obvilix
 			{
 				foreach (string subKey in subKeyArr)
 				{
-					// Each segment is opened relative to the key found for the segment before it.
-					// Write access is requested only when keys may be created.
+					// Each segment is opened relative to the key found for the segment before it,
+					// which is closed once the walk has moved on from it. Write access is
+					// requested only when keys may be created.
+					RegistryKey parentKey = localMachine;
 					RegistryKey rKey = localMachine.OpenSubKey(subKey, bCreateIfRequired);
 					if (rKey == null)
 					{
@@ -72,6 +74,7 @@ namespace LANDesk.ManagementSuite.Obvilix
 					{
 						localMachine = rKey;
 					}
+					parentKey.Close();
 				}
 				// Missing values are only added when creating, and existing values are never
 				// overwritten. Any registry failure is swallowed and the method returns what it
@@ -106,6 +109,10 @@ namespace LANDesk.ManagementSuite.Obvilix
 			{
                 // nothing to do...
 			}
+			finally
+			{
+				localMachine.Close();
+			}
 			return bAllValuesExist;
 		}
 
@@ -129,7 +136,9 @@ namespace LANDesk.ManagementSuite.Obvilix
 			if (rKey != null)
 			{
 				keyValue = rKey.GetValue(name) as string;
+				rKey.Close();
 			}
+			localMachine.Close();
 			if (keyValue == null)
 				keyValue = "";
 			return keyValue;
@@ -153,7 +162,9 @@ namespace LANDesk.ManagementSuite.Obvilix
 			if (key != null)
 			{
 				key.SetValue (name, keyValue);
+				key.Close();
 			}
+			localMachine.Close();
 		}
 
 		/// <summary>
@@ -169,6 +180,7 @@ namespace LANDesk.ManagementSuite.Obvilix
 				if(key != null)
 				{
 					iValue = (int) key.GetValue (name);
+					key.Close();
 				}
 			}
 			catch (Exception e)
@@ -188,6 +200,7 @@ namespace LANDesk.ManagementSuite.Obvilix
 			if(key != null)
 			{
 				key.SetValue(sKeyName, uiKeyValue);
+				key.Close();
 			}
 		}
 
@@ -408,7 +421,9 @@ namespace LANDesk.ManagementSuite.Obvilix
                 if (rKey != null)
                 {
                     foundRegKey = true;
+                    rKey.Close();
                 } 
+                remoteMachine.Close();
             }
             catch
             {
