@@ -44,7 +44,7 @@ namespace LANDesk.ManagementSuite.Obvilix
 		private static bool EnsureRegKeysExist(string computer, bool bCreateIfRequired)
 		{
 			bool bAllValuesExist = true;
-			RegistryKey localMachine = string.IsNullOrEmpty(computer) ? Registry.LocalMachine : RegistryKey.OpenRemoteBaseKey(RegistryHive.LocalMachine, computer);
+			RegistryKey key = string.IsNullOrEmpty(computer) ? Registry.LocalMachine : RegistryKey.OpenRemoteBaseKey(RegistryHive.LocalMachine, computer);
 			// The key path is walked one segment at a time so that each missing parent key can be
 			// created in turn. Opening the full path in one call would only return null.
 			string [] subKeyArr = m_LdRegKey.Split('\\');
@@ -55,24 +55,24 @@ namespace LANDesk.ManagementSuite.Obvilix
 					// Each segment is opened relative to the key found for the segment before it,
 					// which is closed once the walk has moved on from it. Write access is
 					// requested only when keys may be created.
-					RegistryKey parentKey = localMachine;
-					RegistryKey rKey = localMachine.OpenSubKey(subKey, bCreateIfRequired);
+					RegistryKey parentKey = key;
+					RegistryKey rKey = key.OpenSubKey(subKey, bCreateIfRequired);
 					if (rKey == null)
 					{
 						bAllValuesExist = false;
 						
 						// When only checking, the walk stops at the first missing segment. In that
-						// case localMachine is left on the last parent that was found.
+						// case key is left on the last parent that was found.
 						if (!bCreateIfRequired)
 							break;
 
 						// CreateSubKey returns the new key, so the next segment is created under
 						// it.
-						localMachine = localMachine.CreateSubKey(subKey);
+						key = key.CreateSubKey(subKey);
 					}
 					else
 					{
-						localMachine = rKey;
+						key = rKey;
 					}
 					parentKey.Close();
 				}
@@ -82,27 +82,27 @@ namespace LANDesk.ManagementSuite.Obvilix
 				if (bCreateIfRequired)
 				{
 					// check for all values and create if necessary
-					string[] valueNames = localMachine.GetValueNames();
+					string[] valueNames = key.GetValueNames();
 				    
 				    // NOTE: Do *NOT* up the number of tasks that are created by default.
 				    
 					if (!StringInArray(valueNames, m_lastWinInstallFileName))
-						localMachine.SetValue(m_lastWinInstallFileName, "");
+						key.SetValue(m_lastWinInstallFileName, "");
 					if (!StringInArray(valueNames, m_lastWinConfigUpdateFile))
-						localMachine.SetValue(m_lastWinConfigUpdateFile, "");
+						key.SetValue(m_lastWinConfigUpdateFile, "");
 					if (!StringInArray(valueNames, m_lastMacInstallFileName))
-						localMachine.SetValue(m_lastMacInstallFileName, "");
+						key.SetValue(m_lastMacInstallFileName, "");
 					// A new install starts with the tasks marked as not created.
 					if (!StringInArray(valueNames, m_initialTasksCreated))
-						localMachine.SetValue(m_initialTasksCreated, m_tasksNotCreatedValue);
+						key.SetValue(m_initialTasksCreated, m_tasksNotCreatedValue);
                     if (!StringInArray(valueNames, m_UpdateDfcPwChecked))
-                        localMachine.SetValue(m_UpdateDfcPwChecked, false.ToString());
+                        key.SetValue(m_UpdateDfcPwChecked, false.ToString());
                     if (!StringInArray(valueNames, m_UpdateDfMacUserPwChecked))
-                        localMachine.SetValue(m_UpdateDfMacUserPwChecked, false.ToString());
+                        key.SetValue(m_UpdateDfMacUserPwChecked, false.ToString());
                     // Written as a DWORD 0, meaning unknown, so the cast in GetUintKeyValue
                     // succeeds and registration is reported as needed.
                     if (!StringInArray(valueNames, m_RegistrationStatus))
-                        localMachine.SetValue(m_RegistrationStatus, 0);
+                        key.SetValue(m_RegistrationStatus, 0);
                 }
 			}
 			catch (Exception)
@@ -111,7 +111,7 @@ namespace LANDesk.ManagementSuite.Obvilix
 			}
 			finally
 			{
-				localMachine.Close();
+				key.Close();
 			}
 			return bAllValuesExist;
 		}
@@ -131,14 +131,14 @@ namespace LANDesk.ManagementSuite.Obvilix
 		private static string GetKeyValue(string computer, string keyPath, string name)
 		{
 			string keyValue = "";
-			RegistryKey localMachine = string.IsNullOrEmpty(computer) ? Registry.LocalMachine : RegistryKey.OpenRemoteBaseKey(RegistryHive.LocalMachine, computer);
-			RegistryKey rKey = localMachine.OpenSubKey(keyPath);
+			RegistryKey baseKey = string.IsNullOrEmpty(computer) ? Registry.LocalMachine : RegistryKey.OpenRemoteBaseKey(RegistryHive.LocalMachine, computer);
+			RegistryKey rKey = baseKey.OpenSubKey(keyPath);
 			if (rKey != null)
 			{
 				keyValue = rKey.GetValue(name) as string;
 				rKey.Close();
 			}
-			localMachine.Close();
+			baseKey.Close();
 			if (keyValue == null)
 				keyValue = "";
 			return keyValue;
@@ -157,14 +157,14 @@ namespace LANDesk.ManagementSuite.Obvilix
 		/// </summary>
 		private static void SetKeyValue(string computer, string keyPath, string name, string keyValue)
 		{
-			RegistryKey localMachine = string.IsNullOrEmpty(computer) ? Registry.LocalMachine : RegistryKey.OpenRemoteBaseKey(RegistryHive.LocalMachine, computer);
-			RegistryKey key = localMachine.OpenSubKey(keyPath, true);
+			RegistryKey baseKey = string.IsNullOrEmpty(computer) ? Registry.LocalMachine : RegistryKey.OpenRemoteBaseKey(RegistryHive.LocalMachine, computer);
+			RegistryKey key = baseKey.OpenSubKey(keyPath, true);
 			if (key != null)
 			{
 				key.SetValue (name, keyValue);
 				key.Close();
 			}
-			localMachine.Close();
+			baseKey.Close();
 		}
 
 		/// <summary>
@@ -245,10 +245,10 @@ namespace LANDesk.ManagementSuite.Obvilix
                         // Packed as day*1000000 + month*10000 + year, so 15 March 2024 is
                         // 15*1000000 + 3*10000 + 2024 = 15032024; dividing by 1000000 gives 15,
                         // and the remainder 32024 splits by 10000 into month 3 and year 2024.
-                        int iDay = iKeyValue / s_iDayThreshold;
-                        int iMonthYear = iKeyValue % s_iDayThreshold;
-                        int iMonth = iMonthYear / s_iMonthThreshold;
-                        int iYear = iMonthYear % s_iMonthThreshold;
+                        int iDay = iKeyValue / s_iDayMultiplier;
+                        int iMonthYear = iKeyValue % s_iDayMultiplier;
+                        int iMonth = iMonthYear / s_iMonthMultiplier;
+                        int iYear = iMonthYear % s_iMonthMultiplier;
 
                         // The time of day is copied from Today, so only the date decides the
                         // comparison. A stored value that does not unpack to a valid date makes
@@ -271,12 +271,12 @@ namespace LANDesk.ManagementSuite.Obvilix
 				if (value == true)
 				{
 					DateTime Today = DateTime.Today;
-					DateTime m_dateLanchRegistration = Today.AddDays(s_dRememberDays);
+					DateTime reminderDate = Today.AddDays(s_dRememberDays);
                     
 					// Stores the date 30 days ahead in the packed day, month, year form that the
 					// getter unpacks. A year up to 9999 stays below 10000, so it never spills into
 					// the month digits. Day 31 gives about 31 million, which still fits in an int.
-					int iKeyValue = m_dateLanchRegistration.Day * s_iDayThreshold + m_dateLanchRegistration.Month * s_iMonthThreshold + m_dateLanchRegistration.Year;
+					int iKeyValue = reminderDate.Day * s_iDayMultiplier + reminderDate.Month * s_iMonthMultiplier + reminderDate.Year;
 					SetUintKeyValue(m_LdRegKey, m_RegistrationStatus, iKeyValue);
 				}
 				else
@@ -416,14 +416,14 @@ namespace LANDesk.ManagementSuite.Obvilix
             {
                 // OpenRemoteBaseKey can throw for an unreachable computer. That is
                 // treated the same as a missing key.
-                RegistryKey remoteMachine = string.IsNullOrEmpty(computer) ? Registry.LocalMachine : RegistryKey.OpenRemoteBaseKey(RegistryHive.LocalMachine, computer);
-                RegistryKey rKey = remoteMachine.OpenSubKey(keyPath);
+                RegistryKey baseKey = string.IsNullOrEmpty(computer) ? Registry.LocalMachine : RegistryKey.OpenRemoteBaseKey(RegistryHive.LocalMachine, computer);
+                RegistryKey rKey = baseKey.OpenSubKey(keyPath);
                 if (rKey != null)
                 {
                     foundRegKey = true;
                     rKey.Close();
                 } 
-                remoteMachine.Close();
+                baseKey.Close();
             }
             catch
             {
@@ -440,32 +440,32 @@ namespace LANDesk.ManagementSuite.Obvilix
 		{
 			get
 			{
-                string nilStr = string.Empty;
+                string computer = string.Empty;
 
                 // On an additional console the values are read from the core server's registry, so
                 // every console sees the same values.
                 if (Utilities.AmAdditionalConsole())
                 {
                     // Read from the core server's registry
-                    nilStr = Utilities.GetCoreServername();
+                    computer = Utilities.GetCoreServername();
                 }
 
-				return GetKeyValue(nilStr, m_LandeskCustomDataRegkey, m_DfcPasswordRegKeyName);
+				return GetKeyValue(computer, m_LandeskCustomDataRegkey, m_DfcPasswordRegKeyName);
 			}
 
 			set
 			{
-                string nilStr = string.Empty; 
+                string computer = string.Empty; 
 
                 if (Utilities.AmAdditionalConsole())
                 {
                     // Write to the core server's registry
-                    nilStr = Utilities.GetCoreServername();
+                    computer = Utilities.GetCoreServername();
                 }
 
 				// The Stamping\Data key is not created here. If it is missing on the target
 				// machine, the write is silently dropped.
-				SetKeyValue(nilStr, m_LandeskCustomDataRegkey, m_DfcPasswordRegKeyName, value);
+				SetKeyValue(computer, m_LandeskCustomDataRegkey, m_DfcPasswordRegKeyName, value);
 			}
 		}
 
@@ -476,28 +476,28 @@ namespace LANDesk.ManagementSuite.Obvilix
         {
             get
             {
-                string nilStr = string.Empty;
+                string computer = string.Empty;
 
                 if (Utilities.AmAdditionalConsole())
                 {
                     // Read from the core server's registry
-                    nilStr = Utilities.GetCoreServername();
+                    computer = Utilities.GetCoreServername();
                 }
 
-                return GetKeyValue(nilStr, m_LandeskCustomDataRegkey, m_MacDfUsernameRegKeyName);
+                return GetKeyValue(computer, m_LandeskCustomDataRegkey, m_MacDfUsernameRegKeyName);
             }
 
             set
             {
-                string nilStr = string.Empty;
+                string computer = string.Empty;
                 
                 if (Utilities.AmAdditionalConsole())
                 {
                     // Write to the core server's registry
-                    nilStr = Utilities.GetCoreServername();
+                    computer = Utilities.GetCoreServername();
                 }
 
-                SetKeyValue(nilStr, m_LandeskCustomDataRegkey, m_MacDfUsernameRegKeyName, value);
+                SetKeyValue(computer, m_LandeskCustomDataRegkey, m_MacDfUsernameRegKeyName, value);
             }
         }
 
@@ -508,28 +508,28 @@ namespace LANDesk.ManagementSuite.Obvilix
         {
             get
             {
-                string nilStr = string.Empty;
+                string computer = string.Empty;
                 
                 if (Utilities.AmAdditionalConsole())
                 {
                     // Read from the core server's registry
-                    nilStr = Utilities.GetCoreServername();
+                    computer = Utilities.GetCoreServername();
                 }
 
-                return GetKeyValue(nilStr, m_LandeskCustomDataRegkey, m_MacDfPasswordRegKeyName);
+                return GetKeyValue(computer, m_LandeskCustomDataRegkey, m_MacDfPasswordRegKeyName);
             }
 
             set
             {
-                string nilStr = string.Empty;
+                string computer = string.Empty;
                 
                 if (Utilities.AmAdditionalConsole())
                 {
                     // Write to the core server's registry
-                    nilStr = Utilities.GetCoreServername();
+                    computer = Utilities.GetCoreServername();
                 }
 
-                SetKeyValue(nilStr, m_LandeskCustomDataRegkey, m_MacDfPasswordRegKeyName, value);
+                SetKeyValue(computer, m_LandeskCustomDataRegkey, m_MacDfPasswordRegKeyName, value);
             }
         }
         
@@ -564,15 +564,15 @@ namespace LANDesk.ManagementSuite.Obvilix
 		{
 			get
 			{
-                string nilStr = string.Empty;
+                string computer = string.Empty;
 
                 if (Utilities.AmAdditionalConsole())
                 {
                     // Read from the core server's registry
-                    nilStr = Utilities.GetCoreServername();
+                    computer = Utilities.GetCoreServername();
                 }
 
-                string lastUpdateDfcPwChecked = GetKeyValue(nilStr, m_LdRegKey, m_UpdateDfcPwChecked);
+                string lastUpdateDfcPwChecked = GetKeyValue(computer, m_LdRegKey, m_UpdateDfcPwChecked);
 				
                 // Accepts "1" as well as "True" in any letter case. Every other value, including
                 // an empty one, is false.
@@ -588,18 +588,18 @@ namespace LANDesk.ManagementSuite.Obvilix
 
 			set
 			{
-                string nilStr = string.Empty;
+                string computer = string.Empty;
 
                 if (Utilities.AmAdditionalConsole())
                 {
                     // Write to the core server's registry
-                    nilStr = Utilities.GetCoreServername();
+                    computer = Utilities.GetCoreServername();
                 }
 
                 // The keys are ensured on the same machine the value is written to, which may be
                 // the core server.
-                EnsureRegKeysExist(nilStr, true);
-                SetKeyValue(nilStr, m_LdRegKey, m_UpdateDfcPwChecked, value ? true.ToString() : false.ToString());
+                EnsureRegKeysExist(computer, true);
+                SetKeyValue(computer, m_LdRegKey, m_UpdateDfcPwChecked, value ? true.ToString() : false.ToString());
 			}
 		}
 
@@ -610,15 +610,15 @@ namespace LANDesk.ManagementSuite.Obvilix
 		{
 			get
 			{
-                string nilStr = string.Empty;
+                string computer = string.Empty;
 
                 if (Utilities.AmAdditionalConsole())
                 {
                     // Read from the core server's registry
-                    nilStr = Utilities.GetCoreServername();
+                    computer = Utilities.GetCoreServername();
                 }
 
-                string lastUpdateDfMacUserPwChecked = GetKeyValue(nilStr, m_LdRegKey, m_UpdateDfMacUserPwChecked);
+                string lastUpdateDfMacUserPwChecked = GetKeyValue(computer, m_LdRegKey, m_UpdateDfMacUserPwChecked);
 
                 if ((lastUpdateDfMacUserPwChecked == "1") || 
                     (lastUpdateDfMacUserPwChecked.ToLower() == true.ToString().ToLower()))
@@ -632,16 +632,16 @@ namespace LANDesk.ManagementSuite.Obvilix
 
 			set
 			{
-                string nilStr = string.Empty;
+                string computer = string.Empty;
 
                 if (Utilities.AmAdditionalConsole())
                 {
                     // Write to the core server's registry
-                    nilStr = Utilities.GetCoreServername();
+                    computer = Utilities.GetCoreServername();
                 }
 
-                EnsureRegKeysExist(nilStr, true);
-                SetKeyValue(nilStr, m_LdRegKey, m_UpdateDfMacUserPwChecked, value ? true.ToString() : false.ToString());
+                EnsureRegKeysExist(computer, true);
+                SetKeyValue(computer, m_LdRegKey, m_UpdateDfMacUserPwChecked, value ? true.ToString() : false.ToString());
 			}
 		}
 
@@ -711,12 +711,12 @@ namespace LANDesk.ManagementSuite.Obvilix
         {
             // Only these three values are removed, and always from the local machine. The
             // Stamping\Data key itself is kept.
-            DeleteKey(m_LandeskCustomDataRegkey, m_DfcPasswordRegKeyName);
-            DeleteKey(m_LandeskCustomDataRegkey, m_MacDfUsernameRegKeyName);
-            DeleteKey(m_LandeskCustomDataRegkey, m_MacDfPasswordRegKeyName);		
+            DeleteKeyValue(m_LandeskCustomDataRegkey, m_DfcPasswordRegKeyName);
+            DeleteKeyValue(m_LandeskCustomDataRegkey, m_MacDfUsernameRegKeyName);
+            DeleteKeyValue(m_LandeskCustomDataRegkey, m_MacDfPasswordRegKeyName);		
         }
 
-        private static void DeleteKey(string keyPath, string name)
+        private static void DeleteKeyValue(string keyPath, string name)
 		{
             try
             {
@@ -788,8 +788,8 @@ namespace LANDesk.ManagementSuite.Obvilix
 		/// Day is multiplied by 1000000 and month by 10000, leaving four decimal digits for the
 		/// year and two for the month.
 		/// </summary>
-		private static int s_iDayThreshold = 1000000;
-		private static int s_iMonthThreshold = 10000;
+		private static int s_iDayMultiplier = 1000000;
+		private static int s_iMonthMultiplier = 10000;
 #endregion
 	}
 }
