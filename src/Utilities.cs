@@ -32,14 +32,12 @@ namespace LANDesk.ManagementSuite.Obvilix
         public static string GetHelpFilePath()
         {
             // LdmainPath must end with a separator, since the file name is appended without one.
-            string sFileName = Utilities.GetLdmainPathFromRegistry() + "DeepFreezePluginHelp.pdf";
-            return sFileName;
+            return Utilities.GetLdmainPathFromRegistry() + "DeepFreezePluginHelp.pdf";
         }
 
         public static string GetLdlogonPathFromRegistry()
         {
-            string ldlogonPath = Utilities.GetLdmainPathFromRegistry() + "ldlogon";
-            return ldlogonPath;
+            return Utilities.GetLdmainPathFromRegistry() + "ldlogon";
         }
 
         /// <summary>
@@ -60,8 +58,7 @@ namespace LANDesk.ManagementSuite.Obvilix
 
         public static string GetScriptsDir()
         {
-            string Result = GetLdMainPath() + "\\DFTasks";
-            return Result;
+            return GetLdMainPath() + "\\DFTasks";
         }
 
         /// <summary>
@@ -70,14 +67,12 @@ namespace LANDesk.ManagementSuite.Obvilix
         /// </summary>
         public static string GetLdMainPath()
         {
-            string Result = "\\\\" + Utilities.GetCoreServername() + "\\ldmain\\";
-            return Result;
+            return "\\\\" + Utilities.GetCoreServername() + "\\ldmain\\";
         }
 
         public static string GetLdLogonPath()
         {
-            string Result = "\\\\" + Utilities.GetCoreServername() + "\\ldlogon\\";
-            return Result;
+            return "\\\\" + Utilities.GetCoreServername() + "\\ldlogon\\";
         }
 
         public static string GetCoreServername()
@@ -118,10 +113,8 @@ namespace LANDesk.ManagementSuite.Obvilix
                 string FileName = "c:\\TestServerName.txt";
                 using (StreamWriter sw = File.CreateText(FileName))
                 {
-                    string st = "coreServer = '" + coreServer + "'";
-                    sw.WriteLine(st);
-                    st = "localhost = '" + localhost + "'";
-                    sw.WriteLine(st);
+                    sw.WriteLine("coreServer = '" + coreServer + "'");
+                    sw.WriteLine("localhost = '" + localhost + "'");
                 }
             }
 
@@ -274,14 +267,12 @@ namespace LANDesk.ManagementSuite.Obvilix
         {
             // Same escaping as the freeze and thaw strings, but with a single space between the
             // quoted user name and password.
-            string DfcCommand = "/Library/Application\\ Support/Obvilix/Deep\\ Freeze/CLI \\\"" + username + "\\\" \\\"" + password + "\\\" uninstall";
-            return DfcCommand;
+            return "/Library/Application\\ Support/Obvilix/Deep\\ Freeze/CLI \\\"" + username + "\\\" \\\"" + password + "\\\" uninstall";
         }
 
         public static string GetMacRebootCommand()
         {
-            string rebootCommand = "sudo reboot";
-            return rebootCommand;
+            return "sudo reboot";
         }
 
         public static string GetRemexecCmd(string sFile)
@@ -293,20 +284,20 @@ namespace LANDesk.ManagementSuite.Obvilix
             string filename = "\\" + sFile.Substring(index + 1);
             // sFile must contain a dot or Substring throws; any extension other than .exe or .msi
             // yields an empty command.
-            int index2 = sFile.LastIndexOf(".");                        // find type of file - MSI or EXE
-            String filetype = sFile.Substring(index2);                  // save file type .exe or .msi
-            String celtvcmd = "";                                       // initialize
+            int extensionIndex = sFile.LastIndexOf(".");                // find type of file - MSI or EXE
+            String filetype = sFile.Substring(extensionIndex);          // save file type .exe or .msi
+            String remexecCmd = "";                                     // initialize
             if (filetype.ToLower().CompareTo(".exe") == 0)  // if .exe
             {
                 // <qt/> marks where a quote goes in the generated command, so the path may contain
                 // spaces.
-                celtvcmd = "<qt/>" + GetLDClientFolder() + GetDFAutoFolder() + filename + "<qt/>";
+                remexecCmd = "<qt/>" + GetLDClientFolder() + GetDFAutoFolder() + filename + "<qt/>";
             }
             else if (filetype.ToLower().CompareTo(".msi") == 0) // if .msi
             {
-                celtvcmd = "msiexec /i <qt/>" + GetLDClientFolder() + GetDFAutoFolder() + filename + "<qt/> /quiet  "; 
+                remexecCmd = "msiexec /i <qt/>" + GetLDClientFolder() + GetDFAutoFolder() + filename + "<qt/> /quiet  "; 
             }
-            return celtvcmd;
+            return remexecCmd;
         }
 
         public static string GetDFAutoFolder()
@@ -323,14 +314,12 @@ namespace LANDesk.ManagementSuite.Obvilix
         {
             // Source and destination separated by a comma, copying FarReboot.exe from %DTMDIR%
             // into the client folder that GetExecCmdRestart then runs it from.
-            string firstline = @"%DTMDIR%\FarReboot.exe, " + GetLDClientFolder() + "FarReboot.exe";
-            return firstline;
+            return @"%DTMDIR%\FarReboot.exe, " + GetLDClientFolder() + "FarReboot.exe";
         }
 
         public static string GetExecCmdRestart()
         {
-            string secondline = "<qt/>" + GetLDClientFolder() + "FarReboot.exe<qt/>";
-            return secondline;
+            return "<qt/>" + GetLDClientFolder() + "FarReboot.exe<qt/>";
         }
     }
 }
