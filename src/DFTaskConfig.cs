@@ -616,7 +616,7 @@ namespace LANDesk.ManagementSuite.Obvilix
 			string filePath = dfTask.GetScriptFilepath();
 
 			// Check if task already exists
-			bool isUniqueTaskName;
+			bool isDuplicateTaskName;
 			// Only new scripts have their name validated. Confirming an overwrite deletes the old
 			// script before CreateTask writes the new one.
 			if(	File.Exists( filePath )) 
@@ -634,9 +634,9 @@ namespace LANDesk.ManagementSuite.Obvilix
 
 				File.Delete( filePath );
 			}
-			else if( ! DFTask.TasknameIsValid( textBox_DFTaskName.Text, out isUniqueTaskName ) )
+			else if( ! DFTask.TasknameIsValid( textBox_DFTaskName.Text, out isDuplicateTaskName ) )
 			{
-				MessageBox.Show( isUniqueTaskName ? ResourceMgr.GetString( "invalid_taskname__duplicate" )
+				MessageBox.Show( isDuplicateTaskName ? ResourceMgr.GetString( "invalid_taskname__duplicate" )
 																		: "A task name cannot contain any of the following characters: \\/:*?<>|\"",
 					ResourceMgr.GetString( "error_dlg_title" ), 
 					MessageBoxButtons.OK, 
