@@ -320,7 +320,7 @@ namespace LANDesk.ManagementSuite.Obvilix {
 					// We check for duplicate files, add them to "dupFiles" and then 
 					// report them to the user.
 					string dupFiles = "";
-					foreach (string myStr in dialog.FileNames)
+					foreach (string filePath in dialog.FileNames)
 					{
 						bool bInList = false;
 
@@ -330,7 +330,7 @@ namespace LANDesk.ManagementSuite.Obvilix {
 							{
 								foreach(ListViewItem.ListViewSubItem si in i.SubItems)
 								{
-									if(myStr.CompareTo(si.Text) == 0)
+									if(filePath.CompareTo(si.Text) == 0)
 									{
 										bInList = true;
 										break;
@@ -340,28 +340,28 @@ namespace LANDesk.ManagementSuite.Obvilix {
 						}
 						else
 						{
-							bInList = m_AdditionalFilesListbox.Items.Contains(myStr);
+							bInList = m_AdditionalFilesListbox.Items.Contains(filePath);
 						}
 
 						if(!bInList)
 						{
 							if(bInstall)
 							{
-								string sCmd = Utilities.GetRemexecCmd(myStr);
-								string[] ss = { myStr, sCmd };
-								ListViewItem item = new  ListViewItem(ss);
+								string sCmd = Utilities.GetRemexecCmd(filePath);
+								string[] columns = { filePath, sCmd };
+								ListViewItem item = new  ListViewItem(columns);
 								m_InstallFilesListview.Items.Add(item);
 							}
 							else
 							{
-								m_AdditionalFilesListbox.Items.Add(myStr);
+								m_AdditionalFilesListbox.Items.Add(filePath);
 							}
 						}
 						else
 						{
 							// Duplicates are skipped and reported together after the loop. The
 							// other files in the same selection are still added.
-							dupFiles += "\n" + myStr;
+							dupFiles += "\n" + filePath;
 						}
 					}
 
@@ -475,10 +475,10 @@ namespace LANDesk.ManagementSuite.Obvilix {
 			 
 				foreach (ListViewItem i in m_InstallFilesListview.Items)
 				{
-					Uri v = new Uri(i.SubItems[0].Text);
+					Uri fileUri = new Uri(i.SubItems[0].Text);
 					// Network paths such as \\server\share\file.exe pass; drive paths such as
 					// C:\file.exe are listed as bad.
-					if(!v.IsUnc)
+					if(!fileUri.IsUnc)
 					{
 						bAllFilesValid = false;
 						badFiles += "\n" + i.SubItems[0].Text;
@@ -488,8 +488,8 @@ namespace LANDesk.ManagementSuite.Obvilix {
 
 				foreach(string fileName in m_AdditionalFilesListbox.Items)
 				{
-					Uri v = new Uri(fileName);
-					if(!v.IsUnc)
+					Uri fileUri = new Uri(fileName);
+					if(!fileUri.IsUnc)
 					{
 						bAllFilesValid = false;
 						badFiles += "\n" + fileName;
@@ -521,8 +521,7 @@ namespace LANDesk.ManagementSuite.Obvilix {
 				return;
 			}
 		
-			bool bNoReboot = m_NoReboot_Checkbox.Checked;
-			m_bNoReboot = bNoReboot;
+			m_bNoReboot = m_NoReboot_Checkbox.Checked;
 
 			// Create the task and store it in the DF Tasks database
 			if(CreateTaskFromName(m_eTaskType, m_TaskName_Textbox.Text))
