@@ -484,8 +484,8 @@ namespace LANDesk.ManagementSuite.Obvilix
 				Trace.WriteLine("(((");
 
 				ResourceManager myRes = new ResourceManager("DeepFreezePlugin.DFResources", Assembly.GetExecutingAssembly());
-				string foo = myRes.GetString("deepfreeze");
-				Trace.WriteLine("GetString(deepfreeze) returned: " + foo );
+				string deepfreeze = myRes.GetString("deepfreeze");
+				Trace.WriteLine("GetString(deepfreeze) returned: " + deepfreeze );
 				Trace.WriteLine(")))" );
 			}
 			catch (Exception exc)
@@ -1179,7 +1179,7 @@ namespace LANDesk.ManagementSuite.Obvilix
 			TASK_DATA data = new TASK_DATA();
 			TaskApi Api = new TaskApi();
 
-			bool exists = GetTaskCfg(out taskCfg, Name);
+			GetTaskCfg(out taskCfg, Name);
 
 			data.cfgid = taskCfg.cfgid;
 
@@ -1187,11 +1187,11 @@ namespace LANDesk.ManagementSuite.Obvilix
 
 			int id = Api.AddTask(data);
 
-			IScheduler schedVehicle = FormMain.GetTool(
+			IScheduler scheduler = FormMain.GetTool(
                 "LANDesk.ManagementSuite.SoftwareDistribution.WinUI.TaskScheduler.TaskSchedulerForm") as IScheduler;
-			if (schedVehicle != null)
+			if (scheduler != null)
 			{
-				schedVehicle.SelectTask(id);
+				scheduler.SelectTask(id);
 			}
 
 			return id;
