@@ -1227,7 +1227,7 @@ namespace LANDesk.ManagementSuite.Obvilix
 			taskCfg.sParams = Encoding.UTF8.GetBytes(formattedName);
 
 			//null terminate the string
-			taskCfg.sParams[taskCfg.sParams.Length - 1] = (byte)0;
+			taskCfg.sParams[taskCfg.sParams.Length - 1] = 0;
 
 			taskCfg.cfgid = Api.AddTaskConfiguration(taskCfg);
 			
