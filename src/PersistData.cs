@@ -29,6 +29,15 @@ namespace LANDesk.ManagementSuite.Obvilix
 		}
 
 		/// <summary>
+		/// HKLM of the computer: this machine's for an empty name, else that machine's, opened
+		/// remotely.
+		/// </summary>
+		private static RegistryKey OpenBaseKey(string computer)
+		{
+			return string.IsNullOrEmpty(computer) ? Registry.LocalMachine : RegistryKey.OpenRemoteBaseKey(RegistryHive.LocalMachine, computer);
+		}
+
+		/// <summary>
 		/// Ensures all of the registry keys/values exist, creating them if required
 		/// </summary>
 		private static bool EnsureRegKeysExist(bool bCreateIfRequired)
@@ -44,7 +53,7 @@ namespace LANDesk.ManagementSuite.Obvilix
 		private static bool EnsureRegKeysExist(string computer, bool bCreateIfRequired)
 		{
 			bool bAllValuesExist = true;
-			RegistryKey key = string.IsNullOrEmpty(computer) ? Registry.LocalMachine : RegistryKey.OpenRemoteBaseKey(RegistryHive.LocalMachine, computer);
+			RegistryKey key = OpenBaseKey(computer);
 			// The key path is walked one segment at a time so that each missing parent key can be
 			// created in turn. Opening the full path in one call would only return null.
 			string [] subKeyArr = m_LdRegKey.Split('\\');
@@ -131,7 +140,7 @@ namespace LANDesk.ManagementSuite.Obvilix
 		private static string GetKeyValue(string computer, string keyPath, string name)
 		{
 			string keyValue = "";
-			RegistryKey baseKey = string.IsNullOrEmpty(computer) ? Registry.LocalMachine : RegistryKey.OpenRemoteBaseKey(RegistryHive.LocalMachine, computer);
+			RegistryKey baseKey = OpenBaseKey(computer);
 			RegistryKey rKey = baseKey.OpenSubKey(keyPath);
 			if (rKey != null)
 			{
@@ -157,7 +166,7 @@ namespace LANDesk.ManagementSuite.Obvilix
 		/// </summary>
 		private static void SetKeyValue(string computer, string keyPath, string name, string keyValue)
 		{
-			RegistryKey baseKey = string.IsNullOrEmpty(computer) ? Registry.LocalMachine : RegistryKey.OpenRemoteBaseKey(RegistryHive.LocalMachine, computer);
+			RegistryKey baseKey = OpenBaseKey(computer);
 			RegistryKey key = baseKey.OpenSubKey(keyPath, true);
 			if (key != null)
 			{
@@ -416,7 +425,7 @@ namespace LANDesk.ManagementSuite.Obvilix
             {
                 // OpenRemoteBaseKey can throw for an unreachable computer. That is
                 // treated the same as a missing key.
-                RegistryKey baseKey = string.IsNullOrEmpty(computer) ? Registry.LocalMachine : RegistryKey.OpenRemoteBaseKey(RegistryHive.LocalMachine, computer);
+                RegistryKey baseKey = OpenBaseKey(computer);
                 RegistryKey rKey = baseKey.OpenSubKey(keyPath);
                 if (rKey != null)
                 {
